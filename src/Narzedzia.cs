@@ -23,7 +23,7 @@ namespace QuadeNix
                 webClient.Proxy = null;
                 // A null address is sent as an empty query; the address is escaped so spaces and
                 // commas survive in the URL.
-                var xml = webClient.DownloadString($"http://nominatim.openstreetmap.org/search?q={Uri.EscapeDataString(Adres ?? string.Empty)}&format=xml&addressdetails=1");
+                var xml = webClient.DownloadString($"{Properties.Settings.Default.Geokodowanie_AdresUslugi}?q={Uri.EscapeDataString(Adres ?? string.Empty)}&format=xml&addressdetails=1");
                 var doc = new XmlDocument();
                 doc.XmlResolver = null;
                 doc.LoadXml(xml);
