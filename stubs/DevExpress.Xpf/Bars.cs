@@ -51,7 +51,10 @@ namespace DevExpress.Xpf.Bars
 
     public class BarButtonItem : BarItem
     {
+        // No menu is drawn, so nothing clicks the item.
+#pragma warning disable CS0067
         public event ItemClickEventHandler ItemClick;
+#pragma warning restore CS0067
     }
 
     public class BarSubItem : BarItem

@@ -90,6 +90,7 @@ namespace DevExpress.Xpo
                 object Klucz = Convert.ChangeType(Wiersz[Opis.Klucz.Name], Opis.Klucz.PropertyType);
                 if (!obiekty.TryGetValue((Opis.Typ, Klucz), out XPLiteObject Obiekt))
                 {
+                    bool Poprzednio = Wczytywanie;
                     Wczytywanie = true;
                     try
                     {
@@ -97,7 +98,7 @@ namespace DevExpress.Xpo
                     }
                     finally
                     {
-                        Wczytywanie = false;
+                        Wczytywanie = Poprzednio;
                     }
                     obiekty[(Opis.Typ, Klucz)] = Obiekt;
                 }
@@ -189,8 +190,14 @@ namespace DevExpress.Xpo
             object Klucz = Opis.Klucz.GetValue(Obiekt);
             using (DbConnection Polaczenie = Warstwa.Otworz())
             {
-                string Sql = "DELETE FROM [" + Opis.Tabela + "] WHERE [" + Opis.Klucz.Name + "]=@p0" + (Opis.Blokada ? " AND [" + OpisKlasy.PoleBlokady + "]=@p1" : "");
-                if (SimpleDataLayer.Polecenie(Polaczenie, null, Sql, Klucz, Obiekt.WersjaBlokady).ExecuteNonQuery() == 0 && Opis.Blokada)
+                string Sql = "DELETE FROM [" + Opis.Tabela + "] WHERE [" + Opis.Klucz.Name + "]=@p0";
+                object[] Wartosci = { Klucz };
+                if (Opis.Blokada)
+                {
+                    Sql += " AND [" + OpisKlasy.PoleBlokady + "]=@p1";
+                    Wartosci = new[] { Klucz, Obiekt.WersjaBlokady };
+                }
+                if (SimpleDataLayer.Polecenie(Polaczenie, null, Sql, Wartosci).ExecuteNonQuery() == 0 && Opis.Blokada)
                 {
                     throw new DBConcurrencyException("Rekord " + Opis.Tabela + " " + Klucz + " został zmieniony lub usunięty w innej sesji.");
                 }
@@ -226,9 +233,7 @@ namespace DevExpress.Xpo
             string Sql = "INSERT INTO [" + Opis.Tabela + "] (" + string.Join(", ", Kolumny.Select(k => "[" + k + "]")) + ") VALUES ("
                 + string.Join(", ", Kolumny.Select((k, i) => "@p" + i)) + "); SELECT " + (Warstwa.MSSQL ? "CAST(SCOPE_IDENTITY() AS int)" : "last_insert_rowid()");
             object Klucz = Convert.ChangeType(SimpleDataLayer.Polecenie(Polaczenie, Transakcja, Sql, Wartosci.ToArray()).ExecuteScalar(), Opis.Klucz.PropertyType);
-            Wczytywanie = true;
             Opis.Klucz.SetValue(Obiekt, Klucz);
-            Wczytywanie = false;
             Obiekt.WersjaBlokady = 0;
             obiekty[(Opis.Typ, Klucz)] = Obiekt;
         }
