@@ -261,8 +261,14 @@ namespace DevExpress.Xpo
             Obiekt.WersjaBlokady++;
         }
 
+        /// <summary>
+        /// Drops the session's objects and its uncommitted changes.
+        /// </summary>
         public void Dispose()
         {
+            obiekty.Clear();
+            nowe.Clear();
+            zmienione.Clear();
         }
     }
 
