@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
@@ -228,8 +229,8 @@ namespace QuadeNix
 
             string Zapytanie = "";
             // Selected groups are OR-ed together. For example, Ids 2 and 5 give "[Grupa.Id]=2 or
-            // [Grupa.Id]=5". With no selection the criteria stay empty and every customer is
-            // loaded.
+            // [Grupa.Id]=5". With no selection, or with "Wszystkie" (Id 0) chosen, no criteria are
+            // set and every customer is loaded.
             foreach (Grupa_ViewModel G in cmbGrupa.SelectedItems)
             {
                 if (string.IsNullOrEmpty(Zapytanie))
@@ -244,7 +245,7 @@ namespace QuadeNix
 
 
             XPCollection<Kontrahent> Lista = new XPCollection<Kontrahent>();
-            if (!string.IsNullOrEmpty(Zapytanie))
+            if (!string.IsNullOrEmpty(Zapytanie) && !cmbGrupa.SelectedItems.Cast<Grupa_ViewModel>().Any(G => G.Id == 0))
             {
                 Lista.Criteria = CriteriaOperator.Parse(Zapytanie);
             }

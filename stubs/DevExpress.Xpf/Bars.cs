@@ -1,9 +1,12 @@
-// Stand-in for the control suite's bars: the bar manager shows its content, the bars and items hold
-// their captions and links, and no menu is drawn.
+// Stand-in for the control suite's bars: the bar manager shows its content with its bars around it in
+// plain WPF controls, a main menu above and a status bar below.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Data;
 
 namespace DevExpress.Xpf.Bars
 {
@@ -24,6 +27,65 @@ namespace DevExpress.Xpf.Bars
         public List<Bar> Bars { get; } = new List<Bar>();
 
         public List<BarItem> Items { get; } = new List<BarItem>();
+
+        /// <summary>
+        /// Once the XAML has set the bars, the items and the content, in either order, the content is
+        /// put in a dock panel with a bar docked Top as a menu above it and a bar docked Bottom as a
+        /// status bar below it.
+        /// </summary>
+        protected override void OnInitialized(EventArgs e)
+        {
+            base.OnInitialized(e);
+            object tresc = Content;
+            Content = null;
+            DockPanel panel = new DockPanel();
+            foreach (Bar pasek in Bars)
+            {
+                bool dol = pasek.DockInfo != null && pasek.DockInfo.ContainerType == BarContainerType.Bottom;
+                ItemsControl kontrolka = dol ? (ItemsControl)new StatusBar() : new Menu();
+                foreach (BarItemLink link in pasek.ItemLinks)
+                {
+                    kontrolka.Items.Add(Element(link));
+                }
+                DockPanel.SetDock(kontrolka, dol ? Dock.Bottom : Dock.Top);
+                panel.Children.Add(kontrolka);
+            }
+            if (tresc is UIElement element)
+            {
+                panel.Children.Add(element);
+            }
+            Content = panel;
+        }
+
+        /// <summary>
+        /// The item that the link names by its x:Name: a static item shows its content, a button is a
+        /// menu item whose click raises ItemClick and a sub-item is a menu item holding its own links.
+        /// </summary>
+        private FrameworkElement Element(BarItemLink link)
+        {
+            BarItem element = Items.First(i => i.Name == link.BarItemName);
+            Binding tresc = new Binding("Content") { Source = element };
+            if (element is BarStaticItem)
+            {
+                StatusBarItem pole = new StatusBarItem();
+                pole.SetBinding(ContentProperty, tresc);
+                return pole;
+            }
+            MenuItem pozycja = new MenuItem();
+            pozycja.SetBinding(HeaderedItemsControl.HeaderProperty, tresc);
+            if (element is BarSubItem podmenu)
+            {
+                foreach (BarItemLink podlink in podmenu.ItemLinks)
+                {
+                    pozycja.Items.Add(Element(podlink));
+                }
+            }
+            if (element is BarButtonItem przycisk)
+            {
+                pozycja.Click += (s, e) => przycisk.KliknijPozycje();
+            }
+            return pozycja;
+        }
     }
 
     public class Bar : FrameworkContentElement
@@ -46,15 +108,27 @@ namespace DevExpress.Xpf.Bars
 
     public class BarItem : FrameworkContentElement
     {
-        public object Content { get; set; }
+        public static readonly DependencyProperty ContentProperty =
+            DependencyProperty.Register("Content", typeof(object), typeof(BarItem));
+
+        /// <summary>
+        /// A dependency property, so the bar shows the content also when code sets it later.
+        /// </summary>
+        public object Content
+        {
+            get { return GetValue(ContentProperty); }
+            set { SetValue(ContentProperty, value); }
+        }
     }
 
     public class BarButtonItem : BarItem
     {
-        // No menu is drawn, so nothing clicks the item.
-#pragma warning disable CS0067
         public event ItemClickEventHandler ItemClick;
-#pragma warning restore CS0067
+
+        internal void KliknijPozycje()
+        {
+            ItemClick?.Invoke(this, new ItemClickEventArgs());
+        }
     }
 
     public class BarSubItem : BarItem

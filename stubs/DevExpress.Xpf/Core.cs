@@ -1,6 +1,8 @@
 // Stand-in for the control suite's core: the xmlns URIs of its XAML namespaces, the message box and
-// the theme setting. It draws nothing of its own.
+// the theme setting. The message box is the standard WPF one.
 using System;
+using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Markup;
 
@@ -14,11 +16,26 @@ namespace DevExpress.Xpf.Core
     public static class DXMessageBox
     {
         /// <summary>
-        /// Writes "caption: text" to standard output, so the classes that call it also run without WPF.
+        /// Shows a message box where the program runs as a WPF application. Where PresentationFramework
+        /// is not loaded, as in the tests, it writes "caption: text" to standard output; this method
+        /// names no WPF type, so the classes that call it also run without WPF.
         /// </summary>
         public static void Show(string messageBoxText, string caption)
         {
-            Console.WriteLine(caption + ": " + messageBoxText);
+            if (AppDomain.CurrentDomain.GetAssemblies().Any(a => a.GetName().Name == "PresentationFramework"))
+            {
+                PokazOkno(messageBoxText, caption);
+            }
+            else
+            {
+                Console.WriteLine(caption + ": " + messageBoxText);
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void PokazOkno(string messageBoxText, string caption)
+        {
+            MessageBox.Show(messageBoxText, caption);
         }
 
         public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon)

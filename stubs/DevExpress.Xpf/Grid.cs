@@ -1,9 +1,10 @@
 // Stand-in for the control suite's grid: a list box whose focused and selected rows are the grid's
-// rows; the columns are held but not drawn.
+// rows, each showing its columns' values side by side.
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 
 namespace DevExpress.Xpf.Grid
 {
@@ -61,6 +62,31 @@ namespace DevExpress.Xpf.Grid
                 widok.Siatka = this;
                 SelectionMode = widok.MultiSelectMode == MultiSelectMode.Row ? SelectionMode.Extended : SelectionMode.Single;
             }
+        }
+
+        /// <summary>
+        /// The row shows the values of the columns, read by FieldName as a binding path; with
+        /// AutoGenerateColumns="AddNew" and no columns, the columns are the row type's public properties.
+        /// </summary>
+        protected override void PrepareContainerForItemOverride(DependencyObject element, object item)
+        {
+            base.PrepareContainerForItemOverride(element, item);
+            IEnumerable<string> pola = Columns.Select(c => c.FieldName);
+            if (Columns.Count == 0 && AutoGenerateColumns == AutoGenerateColumnsMode.AddNew)
+            {
+                pola = item.GetType().GetProperties().Select(p => p.Name);
+            }
+            FrameworkElementFactory wiersz = new FrameworkElementFactory(typeof(StackPanel));
+            wiersz.SetValue(StackPanel.OrientationProperty, Orientation.Horizontal);
+            foreach (string pole in pola)
+            {
+                FrameworkElementFactory wartosc = new FrameworkElementFactory(typeof(TextBlock));
+                wartosc.SetBinding(TextBlock.TextProperty, new Binding(pole));
+                wartosc.SetValue(TextBlock.MinWidthProperty, 100.0);
+                wartosc.SetValue(TextBlock.MarginProperty, new Thickness(0, 0, 8, 0));
+                wiersz.AppendChild(wartosc);
+            }
+            ((ListBoxItem)element).ContentTemplate = new DataTemplate { VisualTree = wiersz };
         }
 
         public object GetFocusedRow()
