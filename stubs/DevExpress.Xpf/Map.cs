@@ -120,15 +120,11 @@ namespace DevExpress.Xpf.Map
         }
     }
 
-    public abstract class MapLayerBase : FrameworkElement
-    {
-    }
-
     public class OpenStreetMapDataProvider
     {
     }
 
-    public class ImageTilesLayer : MapLayerBase
+    public class ImageTilesLayer : FrameworkElement
     {
         public object DataProvider { get; set; }
     }
@@ -142,7 +138,7 @@ namespace DevExpress.Xpf.Map
         public GeoPoint BottomRight { get; set; }
     }
 
-    public class VectorLayer : MapLayerBase
+    public class VectorLayer : FrameworkElement
     {
         public List<MapItem> Items { get; } = new List<MapItem>();
 
