@@ -19,11 +19,14 @@ namespace QuadeNix
             {
                 // One request per call with no caching, so bulk geocoding sends one request for
                 // each address.
-                var webClient = new WebClient();
-                webClient.Proxy = null;
-                // A null address is sent as an empty query; the address is escaped so spaces and
-                // commas survive in the URL.
-                var xml = webClient.DownloadString($"{Properties.Settings.Default.Geokodowanie_AdresUslugi}?q={Uri.EscapeDataString(Adres ?? string.Empty)}&format=xml&addressdetails=1");
+                string xml;
+                using (var webClient = new WebClient())
+                {
+                    webClient.Proxy = null;
+                    // A null address is sent as an empty query; the address is escaped so spaces
+                    // and commas survive in the URL.
+                    xml = webClient.DownloadString($"{Properties.Settings.Default.Geokodowanie_AdresUslugi}?q={Uri.EscapeDataString(Adres ?? string.Empty)}&format=xml&addressdetails=1");
+                }
                 var doc = new XmlDocument();
                 doc.XmlResolver = null;
                 doc.LoadXml(xml);

@@ -122,15 +122,16 @@ namespace QuadeNix
             if (pozycjaPliku.ShowDialog() != true)
                 return;
 
-            // Wczytujemy wszystkie linie z pliku CSV jako kolekcja
-            var wiersze = File.ReadAllLines(pozycjaPliku.FileName);
-
             // Import - kontrahenci
             string[] rekord = null;
-            // Any exception, including an IndexOutOfRangeException from a line with fewer than six
-            // fields, lands in the catch below and discards the whole uncommitted import.
+            // Any exception, including a file that cannot be read or an IndexOutOfRangeException
+            // from a line with fewer than six fields, lands in the catch below and discards the
+            // whole uncommitted import.
             try
             {
+                // Wczytujemy wszystkie linie z pliku CSV jako kolekcja
+                var wiersze = File.ReadAllLines(pozycjaPliku.FileName);
+
                 using (var sesja = new UnitOfWork())
                 {
                     var grupyKontrahent = new XPCollection<Grupa>(sesja);
