@@ -68,11 +68,10 @@ namespace QuadeNix
             // A new group lives in its own UnitOfWork, so nothing reaches the database until the
             // dialog commits that session.
             Okno.Grupa = new Grupa(Okno.Sesja);
-            bool? Wynik = Okno.ShowDialog();
 
             // ShowDialog returns null or false when the window is closed without saving, and only
             // a true result triggers the reload.
-            if (Wynik == true && Wynik != null)
+            if (Okno.ShowDialog() == true)
                 Window_Loaded_1(null, null);
         }
 
@@ -90,9 +89,8 @@ namespace QuadeNix
             // The group is fetched again inside the dialog's own session, so unsaved edits stay
             // out of the grid's object until CommitChanges.
             Okno.Grupa = Okno.Sesja.GetObjectByKey<Grupa>(Wybrana_Grupa.Id); 
-            bool? Wynik = Okno.ShowDialog();
 
-            if (Wynik == true && Wynik != null) {
+            if (Okno.ShowDialog() == true) {
                 // The grid row still holds the object from the default session, so it must reload
                 // from the database before the row is redrawn.
                 Wybrana_Grupa.Reload();

@@ -96,8 +96,7 @@ namespace QuadeNix
             MapHitInfo ZrodloZdarzen = Mapa.CalcHitInfo(e.GetPosition(Mapa));
             if (ZrodloZdarzen.InCustomElement)
             {
-                MapCustomElement Element = ZrodloZdarzen.CustomElement;
-                AktywnyObiekt = Element;
+                AktywnyObiekt = ZrodloZdarzen.CustomElement;
                 // Turning scrolling off stops the map from panning under the cursor while a marker
                 // is being dragged. MouseLeftButtonUp turns it back on.
                 Mapa.EnableScrolling = false;
